@@ -12,7 +12,6 @@ using DSS.UtilityLib;
 using DSS.DictationLib;
 using DSS.FileOperationLib;
 using DSS.WorkflowLib;
-using Message = DSS.GUIControlLib.Message;
 using System.Reflection;
 using System.Text;
 

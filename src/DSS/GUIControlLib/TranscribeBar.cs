@@ -15,7 +15,7 @@ namespace DSS.GUIControlLib
 	{
 		public enum ControlType { VOLUME, SPEED, NOISECANCEL, TONECONTROL, SELECTCHANNEL, INSERTDELETEINDEX, PROPERTYVIEW, SWITCHVIEWMODE }
 
-		private static readonly string[] texts = { "Vol", "Speed", "NC", "Tone", "Ch", "Index", "Prop", "Window" };
+		private static readonly string[] texts = { "Vol", "Speed", "NC", "Tone", "Ch", "Index", "Prop", "View" };
 		private Hashtable buttonCustomize;
 
 		public TranscribeBar()

@@ -41,6 +41,7 @@ namespace PlaybackControl.Tests
 				new string[] { "PlaybackControl.exe", wav.Replace(".wav", ".txt") },
 				new string[] { "PlaybackControl.exe", wav.Replace("a.wav", "missing.wav") },
 				new string[] { "PlaybackControl.exe", wav.Replace('\\', '/') },
+				new string[] { "PlaybackControl.exe", "-P" },
 			};
 			foreach (string[] args in bad)
 			{
@@ -55,6 +56,8 @@ namespace PlaybackControl.Tests
 			MainWindow open = new MainWindow();
 			Assert.Equal(0, Dialogs(() => open.CommandLines = new string[] { "PlaybackControl.exe", "-O", wav }));
 			Assert.NotNull(open.PlayDictationData);
+			// A later -P turns auto-play on again, so the missing audio output is reported.
+			Assert.Equal(1, Dialogs(() => open.CommandLines = new string[] { "PlaybackControl.exe", "-P", wav }));
 		}
 
 		[Fact]

@@ -145,6 +145,17 @@ namespace DSS.App.PlaybackControl
 
 				string strDictationFile = "";
 
+				// Each command line turns auto-play on again, so a launch after an earlier -O plays.
+				autoPlay = true;
+				if (playBackControl != null)
+				{
+					playBackControl.AutoPlay = true;
+				}
+				if (transcribeBar != null)
+				{
+					transcribeBar.AutoPlay = true;
+				}
+
 				//コマンドラインのオプション文字列のチェック（-O、-P、単独 の3種類）
 				if (string.Compare(commandLines[1], "-O", true) == 0)
 				{
@@ -161,12 +172,12 @@ namespace DSS.App.PlaybackControl
 						transcribeBar.AutoPlay = false;
 						autoPlay = false;
 					}
-					strDictationFile = commandLines[2];
+					strDictationFile = commandLines.Length > 2 ? commandLines[2] : "";
 				}
 				else if (string.Compare(commandLines[1], "-P", true) == 0)
 				{
 					Log.Output(Log.LogType.PERFORMANCE, "MainWindow", "CommandLines", "「再生」オプションで起動。");
-					strDictationFile = commandLines[2];
+					strDictationFile = commandLines.Length > 2 ? commandLines[2] : "";
 				}
 				else
 				{

@@ -104,6 +104,10 @@ namespace DSS.App.PlaybackControl
 					moduleType = ModuleType.DICTATION;
 				}
 			}
+			if (registryKey != null)
+			{
+				registryKey.Close();
+			}
 			// This must come before the settings reads below and before MainWindow is built, since
 			// both use UtilDataManager.GetInstance().
 			UtilDataManager.CreateInstance(moduleType);
@@ -125,6 +129,9 @@ namespace DSS.App.PlaybackControl
 			Glossary.GlossaryResult glossaryResult = Glossary.Initialize("app", strLang);
 			if (!CommonMethods.GlossaryInitializeResult(glossaryResult))
 			{
+				// Shows the other window again and frees the single-run lock, as the normal end below does.
+				connectionPlayBack.RequestShowWindow();
+				authorize.Dispose();
 				return;
 			}
 

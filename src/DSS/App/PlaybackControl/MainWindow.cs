@@ -244,7 +244,6 @@ namespace DSS.App.PlaybackControl
 					//ディレクトリセット
 					playBackControl.FolderPath = strFilePath.Substring(0, slash);
 				}
-				strFilePath.Substring(slash + 1, strFilePath.Length - slash - 1);
 
 				//パスからDictationを取得
 				DictationReference dictation = null;
@@ -504,9 +503,8 @@ namespace DSS.App.PlaybackControl
 			playButtonEvent.End(true, false);
 
 			//コマンドラインをセットする
-			string strLine = shareData.CommandLine;
 			// Matches the \n join done by the second instance in Program.Main.
-			CommandLines = strLine.Split('\n');
+			CommandLines = shareData.CommandLine.Split('\n');
 
 			if (playBackControl != null)
 			{

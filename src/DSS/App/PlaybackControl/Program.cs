@@ -116,7 +116,7 @@ namespace DSS.App.PlaybackControl
 
 			// Falls back to the default language when the general settings cannot be read.
 			string strLang = CommonData.DefaultLanguage;
-			OptionManagement.CfgUsGeneral cfgGeneral = UtilDataManager.GetInstance().CfgGeneral;
+			CfgUsGeneral cfgGeneral = UtilDataManager.GetInstance().CfgGeneral;
 			if (cfgGeneral != null)
 			{
 				strLang = cfgGeneral.strLanguageSelectionLanguage;
